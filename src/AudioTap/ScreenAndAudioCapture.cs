@@ -3,11 +3,9 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using AudioToolbox;
 using CoreFoundation;
-using CoreGraphics;
 using CoreMedia;
 using CoreVideo;
 using Foundation;
-using ObjCRuntime;
 using ScreenCaptureKit;
 using DalleRo;
 

@@ -1,5 +1,4 @@
 using System.Runtime.Versioning;
-using ObjCRuntime;
 using CoreMedia;
 using Foundation;
 using ScreenCaptureKit;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.IO.Ports;
 using Microsoft.AspNetCore.Components;
-using TorvoRo.Utils;
 using DalleRo.DeviceControllers.Base;
 using DalleRo.Usb;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
-using DalleRo.Common.Extensions;
 using DalleRo.DeviceControllers.Devices.MousePad1;
 using DalleRo.Usb;
 
