@@ -9,7 +9,7 @@ namespace DalleRo.DeviceControllers.Devices.SkydimoPad;
 
 public partial class SkydimoSettingsPage
 {
-    DeviceController m_Controller;
+    SkydimoPadController m_Controller;
     LampSettingsBase m_LampSettings;
 
     [Inject]
@@ -19,9 +19,21 @@ public partial class SkydimoSettingsPage
     [Inject]
     NavigationManager Nav {  get; set; }
 
-    /// <summary>
-    /// Always null, so the dropdown on this page has no options.
-    /// </summary>
-    IReadOnlyList<DeviceSettingsDrowdown.DropdownItem>? LampNames => null;
+    IReadOnlyList<DeviceSettingsDrowdown.DropdownItem>? LampNames
+        => m_Controller.LampTypeNames.Select(e => new DeviceSettingsDrowdown.DropdownItem { Text = e, Value = e }).ToList();
     DeviceSettingsDrowdown.DropdownItem? SelectedItem { get; set; }
+
+    protected override void OnInitialized()
+    {
+        m_Controller = DeviceRunnerJobs.Find<SkydimoPadController>();
+        m_LampSettings = m_Controller.Settings.GetSelectedLampSettings();
+        SelectedItem = new DeviceSettingsDrowdown.DropdownItem { Text = m_LampSettings.Name, Value = m_LampSettings.Name };
+    }
+
+    void OnSelectedLampController(DeviceSettingsDrowdown.DropdownItem item)
+    {
+        SelectedItem = item;
+        m_Controller.ChangeLampController((string)item.Value!);
+        m_LampSettings = m_Controller.Settings.GetSelectedLampSettings();
+    }
 }
