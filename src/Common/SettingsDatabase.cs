@@ -15,7 +15,7 @@ public static class SettingsDatabase
     };
 
     static string FilePath(string name) =>
-        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DalleRo", name + ".json");
+        Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "DalleRo", name + ".json");
 
     public static void Save(object value, string name)
     {
