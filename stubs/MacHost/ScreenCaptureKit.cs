@@ -1,6 +1,6 @@
 // Stand-in for Apple's ScreenCaptureKit: one "display" whose frames come from a binary PPM (P6)
 // picture named by MACHOST_SCREEN_PPM (black when unset), and "system audio" read in a loop from
-// the WAV file named by MACHOST_AUDIO_WAV (silence when unset).
+// the WAV file named by MACHOST_AUDIO_WAV (silence when unset); both follow their variable live.
 using System.Diagnostics;
 using System.Text;
 using CoreFoundation;
@@ -115,7 +115,7 @@ public class SCStream : NSObject
     {
         try
         {
-            using var audio = new WavLoop(Environment.GetEnvironmentVariable("MACHOST_AUDIO_WAV"), m_Configuration.SampleRate, m_Configuration.ChannelCount);
+            WavLoop? audio = null;
             var clock = Stopwatch.StartNew();
             double nextScreen = 0, nextAudio = 0;
             while (m_Running)
@@ -127,12 +127,19 @@ public class SCStream : NSObject
                 }
                 if (clock.Elapsed.TotalSeconds >= nextAudio)
                 {
+                    var path = Environment.GetEnvironmentVariable("MACHOST_AUDIO_WAV");
+                    if (audio == null || audio.Path != path)
+                    {
+                        audio?.Dispose();
+                        audio = new WavLoop(path, m_Configuration.SampleRate, m_Configuration.ChannelCount);
+                    }
                     Output(SCStreamOutputType.Audio, new CMSampleBuffer(audio.Read(FramesPerBuffer)));
                     nextAudio += (double)FramesPerBuffer / m_Configuration.SampleRate;
                 }
                 var wait = Math.Min(nextScreen, nextAudio) - clock.Elapsed.TotalSeconds;
                 if (wait > 0) Thread.Sleep(TimeSpan.FromSeconds(wait));
             }
+            audio?.Dispose();
         }
         catch (Exception e)
         {
@@ -200,8 +207,11 @@ public class SCStream : NSObject
         readonly ISampleProvider? m_Samples;
         readonly int m_Channels;
 
+        public string? Path { get; }
+
         public WavLoop(string? path, int sampleRate, int channels)
         {
+            Path = path;
             m_Channels = channels;
             if (string.IsNullOrEmpty(path)) return;
             m_Reader = new WaveFileReader(path);

@@ -1,9 +1,21 @@
 using System.Diagnostics;
+using DalleRo.DeviceControllers;
 
 namespace DalleRo.Tests;
 
 static class PadFrames
 {
+    /// <summary>
+    /// A pad stand-in at portName and a MousePad1 controller that has handshaken with it.
+    /// </summary>
+    public static async Task<(PadDevice.PadDevice Pad, MousePad1Controller Controller)> Connect(string portName)
+    {
+        var pad = new PadDevice.PadDevice(portName);
+        var controller = new MousePad1Controller();
+        Assert.True(await controller.OnHandshakePort(portName));
+        return (pad, controller);
+    }
+
     /// <summary>
     /// The first frame the pad receives within 3 s that matches.
     /// </summary>
@@ -22,6 +34,9 @@ static class PadFrames
     /// </summary>
     public static (byte R, byte G, byte B)[] Lamps(this byte[] frame) =>
         frame.Skip(6).Chunk(3).Select(c => (c[0], c[1], c[2])).ToArray();
+
+    public static bool Near(this (byte R, byte G, byte B) lamp, int r, int g, int b) =>
+        Math.Abs(lamp.R - r) <= 1 && Math.Abs(lamp.G - g) <= 1 && Math.Abs(lamp.B - b) <= 1;
 
     public static bool Wait(Func<bool> condition, double seconds = 3)
     {

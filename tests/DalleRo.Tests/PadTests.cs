@@ -73,18 +73,10 @@ public class PadTests : BunitContext
         Assert.Equal([0x41, 0x64, 0x61, 0x00, 0x00, 0x12], pad.Next().Take(6));
     }
 
-    async Task<(PadDevice.PadDevice Pad, MousePad1Controller Controller)> Connect()
-    {
-        var pad = new PadDevice.PadDevice(m_PortName);
-        var controller = new MousePad1Controller();
-        Assert.True(await controller.OnHandshakePort(m_PortName));
-        return (pad, controller);
-    }
-
     [Fact]
     public async Task SingleColourLightsEveryLampInTheSavedColour()
     {
-        var (pad, controller) = await Connect();
+        var (pad, controller) = await PadFrames.Connect(m_PortName);
         using (pad) using (controller)
         {
             controller.ChangeLampController("固定");
@@ -98,7 +90,7 @@ public class PadTests : BunitContext
     [Fact]
     public async Task BreathDimsAndBrightensInTheSameHue()
     {
-        var (pad, controller) = await Connect();
+        var (pad, controller) = await PadFrames.Connect(m_PortName);
         using (pad) using (controller)
         {
             var settings = (BreatheColorLampSettings)controller.Settings.SelectLamp("呼吸灯");
@@ -117,7 +109,7 @@ public class PadTests : BunitContext
     [Fact]
     public async Task HueWaveSpreadsTheLampsAroundTheHueWheel()
     {
-        var (pad, controller) = await Connect();
+        var (pad, controller) = await PadFrames.Connect(m_PortName);
         using (pad) using (controller)
         {
             controller.ChangeLampController("彩色波纹");
@@ -131,7 +123,7 @@ public class PadTests : BunitContext
     [Fact]
     public async Task HueLoopGivesAllLampsOneHueThatMovesOn()
     {
-        var (pad, controller) = await Connect();
+        var (pad, controller) = await PadFrames.Connect(m_PortName);
         using (pad) using (controller)
         {
             ((HueLoopColorLampSettings)controller.Settings.SelectLamp("彩色循环")).Rate = 1000;
@@ -145,7 +137,7 @@ public class PadTests : BunitContext
     [Fact]
     public async Task MarqueeMovesALitGroupAlong()
     {
-        var (pad, controller) = await Connect();
+        var (pad, controller) = await PadFrames.Connect(m_PortName);
         using (pad) using (controller)
         {
             ((MarqueeColorLampSettings)controller.Settings.SelectLamp("跑马灯")).Rate = 500;
