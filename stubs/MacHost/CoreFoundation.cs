@@ -8,10 +8,7 @@ public class DispatchQueue : IDisposable
 {
     public DispatchQueue(string label)
     {
-        Label = label;
     }
-
-    public string Label { get; }
 
     public void Dispose()
     {

@@ -9,13 +9,10 @@ public readonly struct CMTime
 {
     public CMTime(long value, int timeScale)
     {
-        Value = value;
-        TimeScale = timeScale;
+        Seconds = (double)value / timeScale;
     }
 
-    public long Value { get; }
-    public int TimeScale { get; }
-    public double Seconds => (double)Value / TimeScale;
+    public double Seconds { get; }
 }
 
 public enum CMSampleBufferError

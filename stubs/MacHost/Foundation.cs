@@ -16,10 +16,7 @@ public sealed class ExportAttribute : Attribute
 {
     public ExportAttribute(string selector)
     {
-        Selector = selector;
     }
-
-    public string Selector { get; }
 }
 
 public class NSError : NSObject

@@ -21,7 +21,6 @@ public enum SCStreamOutputType
 
 public enum SCContentFilterOption
 {
-    Include,
     Exclude,
 }
 
@@ -57,8 +56,8 @@ public class SCStreamConfiguration
 {
     public bool CapturesAudio { get; set; }
     public bool ExcludesCurrentProcessAudio { get; set; }
-    public int SampleRate { get; set; } = 48000;
-    public int ChannelCount { get; set; } = 2;
+    public int SampleRate { get; set; }
+    public int ChannelCount { get; set; }
     public int Width { get; set; }
     public int Height { get; set; }
     public int QueueDepth { get; set; }
