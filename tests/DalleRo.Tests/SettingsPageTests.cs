@@ -2,8 +2,10 @@ using BootstrapBlazor.Components;
 using Bunit;
 using DalleRo.DeviceControllers;
 using DalleRo.DeviceControllers.Devices.MousePad1;
+using DalleRo.DeviceControllers.Devices.SkydimoPad;
 using DalleRo.DeviceControllers.Lamp.BreatheColor;
 using DalleRo.DeviceControllers.Lamp.HueWaveColor;
+using DalleRo.DeviceControllers.Lamp.MarqueeColor;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace DalleRo.Tests;
@@ -27,6 +29,19 @@ public class SettingsPageTests : BunitContext
         var saved = DeviceSettingsBase.Load<MousePad1Settings>("MousePad1", "1");
         Assert.Equal("呼吸灯", saved.GetSelectedLampSettings().Name);
         page.FindComponent<BreatheColorLampSettingsView>();
+    }
+
+    [Fact]
+    public void SkydimoPageListsTheEffectsAndSavesThePickedOne()
+    {
+        var page = Render<SkydimoSettingsPage>();
+
+        Assert.Equal(8, page.FindAll("option").Count);
+        page.Find("select").Change("跑马灯");
+
+        var saved = DeviceSettingsBase.Load<SkydimoPadSettings>("SkydimoPad", "1");
+        Assert.Equal("跑马灯", saved.GetSelectedLampSettings().Name);
+        page.FindComponent<MarqueeColorLampSettingsView>();
     }
 
     [Fact]
