@@ -37,15 +37,4 @@ static class PadFrames
 
     public static bool Near(this (byte R, byte G, byte B) lamp, int r, int g, int b) =>
         Math.Abs(lamp.R - r) <= 1 && Math.Abs(lamp.G - g) <= 1 && Math.Abs(lamp.B - b) <= 1;
-
-    public static bool Wait(Func<bool> condition, double seconds = 3)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!condition())
-        {
-            if (clock.Elapsed > TimeSpan.FromSeconds(seconds)) return false;
-            Thread.Sleep(20);
-        }
-        return true;
-    }
 }

@@ -55,8 +55,11 @@ public class PadTests : BunitContext
         home.WaitForAssertion(() => Assert.Equal("MousePad1SettingsPage", home.Find("a.device-card").GetAttribute("href")));
 
         pad.Dispose();
-        Assert.True(PadFrames.Wait(() => controller.ConnectState == ConnectState.None));
-        home.WaitForAssertion(() => Assert.Empty(home.FindAll("a.device-card")));
+        home.WaitForAssertion(() =>
+        {
+            Assert.Equal(ConnectState.None, controller.ConnectState);
+            Assert.Empty(home.FindAll("a.device-card"));
+        }, TimeSpan.FromSeconds(3));
     }
 
     [Fact]
