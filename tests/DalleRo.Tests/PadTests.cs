@@ -149,6 +149,11 @@ public class PadTests : BunitContext
             int FirstLit(byte[] f) => Array.FindIndex(f.Lamps(), l => l.R > 0);
             var first = FirstLit(pad.Next(f => f.Lamps().Count(l => l.R > 0) is > 0 and < 18));
             pad.Next(f => f.Lamps().Count(l => l.R > 0) is > 0 and < 18 && FirstLit(f) != first);
+
+            // A pass takes about 0.5 s at this rate; the group keeps its size across the wrap.
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < 1500)
+                Assert.InRange(pad.Next().Lamps().Count(l => l.R > 0), 5, 6);
         }
     }
 }

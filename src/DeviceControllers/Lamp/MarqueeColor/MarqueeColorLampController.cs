@@ -133,7 +133,7 @@ namespace DalleRo.DeviceControllers.Lamp.MarqueeColor
                 //第几个灯在跑马灯的位置(距离起始位置)
                 var distance = (float)i / (float)m_LampCount;
                 //两个坐标点最短线段
-                var min = Math.Min(Math.Abs(distance - m_Percent), 1 - m_Percent + distance);
+                var min = Math.Min(Math.Abs(distance - m_Percent), 1 - Math.Abs(distance - m_Percent));
                 //亮度，类似于拖尾的效果
                 var percentage = min > 0.15f ? 0 : 1 - min;
                 // The hex string is parsed again for each lamp on every frame, so colour changes
