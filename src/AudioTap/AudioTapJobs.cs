@@ -48,9 +48,7 @@ public static class AudioTapJobs
 	{
 		onSamples -= callback;
 		
-		// The field starts as an empty lambda, so removing the last real callback still leaves one
-		// entry; the length check then fails and Stop is not reached by this path.
-		if (onSamples == null || onSamples.GetInvocationList().Length == 0)
+		if (onSamples == null || onSamples.GetInvocationList().Length == 1)
 		{
 			Stop();
 		}
