@@ -34,9 +34,9 @@ public class MousePad1UsbService : UsbServiceBase
         OpenPort(portName);
         // Created before sending so a fast reply cannot arrive while no completion source exists.
         onHandshakeCompletionSource = new TaskCompletionSource<bool>();
+        var handshakeTask = onHandshakeCompletionSource.Task;
         SendBytes(HandshakeData);
         var timoutTask = Task.Delay(1000);
-        var handshakeTask = onHandshakeCompletionSource.Task;
         if (await Task.WhenAny(timoutTask, handshakeTask) == handshakeTask)
         {
             return await handshakeTask;
