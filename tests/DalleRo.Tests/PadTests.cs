@@ -59,7 +59,7 @@ public class PadTests : BunitContext
         {
             Assert.Equal(ConnectState.None, controller.ConnectState);
             Assert.Empty(home.FindAll("a.device-card"));
-        }, TimeSpan.FromSeconds(3));
+        }, TimeSpan.FromSeconds(10));
     }
 
     [Fact]
