@@ -94,15 +94,13 @@ public abstract class UsbServiceBase : IDisposable
 		}
 		catch (TimeoutException tex)
 		{
+			// Only logged: this runs on the SerialPort event thread, where a throw would end the
+			// process; a pad that is gone shows as a disconnect at the next SendBytes.
 			GlobalLogger.Error(tex, "[串口服务] 数据接收超时");
-			// This exception is thrown on the SerialPort event thread, not to whoever called
-			// SendBytes.
-			throw new UsbDisconnectException();
 		}
 		catch (Exception ex)
 		{
 			GlobalLogger.Error(ex, $"[串口服务] 数据接收错误: {ex.Message}");
-			throw new UsbDisconnectException();
 		}
 	}
 

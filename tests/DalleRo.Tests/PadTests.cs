@@ -42,6 +42,26 @@ public class PadTests : BunitContext
         Assert.Equal(ConnectState.None, controller.ConnectState);
     }
 
+    /// <summary>
+    /// Its handling of received bytes fails, as a read that times out does.
+    /// </summary>
+    class FailingReceive : MousePad1UsbService
+    {
+        protected override void OnReceivePortBytes(Span<byte> data) => throw new TimeoutException();
+    }
+
+    [Fact]
+    public async Task AReceiveErrorIsOnlyLoggedAndThePortStillSends()
+    {
+        using var pad = new PadDevice.PadDevice(m_PortName);
+        using var service = new FailingReceive();
+
+        Assert.False(await service.OnHandshake(m_PortName));
+        service.SendData(new byte[54]);
+
+        Assert.Equal(6 + 54, pad.Next().Length);
+    }
+
     [Fact]
     public async Task AConnectedPadShowsItsCardUntilItGoesAway()
     {
