@@ -52,9 +52,11 @@ public class MousePad1UsbService : UsbServiceBase
     /// </summary>
     protected override void OnReceivePortBytes(Span<byte> data)
     {
-        if (onHandshakeCompletionSource != null && data.SequenceEqual(HandshakeResponseData))
+        // Read once: the timeout can clear the field on another thread between check and use.
+        var completionSource = onHandshakeCompletionSource;
+        if (completionSource != null && data.SequenceEqual(HandshakeResponseData))
         {
-            onHandshakeCompletionSource.SetResult(true);
+            completionSource.SetResult(true);
             onHandshakeCompletionSource = null;
         }
     }
