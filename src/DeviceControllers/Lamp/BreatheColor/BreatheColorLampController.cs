@@ -21,15 +21,16 @@ namespace DalleRo.DeviceControllers.Lamp.BreatheColor
             m_Controller = controller;
             m_LampCount = lampCount;
             m_TokenSource = new CancellationTokenSource();
-            Task.Run(Run);
-            Task.Run(UpdateBreathValue);
+            var token = m_TokenSource.Token;
+            Task.Run(() => Run(token));
+            Task.Run(() => UpdateBreathValue(token));
         }
 
-        private async void UpdateBreathValue()
+        private async void UpdateBreathValue(CancellationToken token)
         {
             try
             {
-                while (!m_TokenSource.IsCancellationRequested)
+                while (!token.IsCancellationRequested)
                 {
                     await Task.Delay(20);
                     // One ramp from 0 to 1 takes about Rate ms, so a full breath (up and then
@@ -65,13 +66,13 @@ namespace DalleRo.DeviceControllers.Lamp.BreatheColor
             }
         }
 
-        private async void Run()
+        private async void Run(CancellationToken token)
         {
             try
             {
                 // Frames are sent continuously, with no delay, each reading the current breath
                 // value.
-                while (m_Controller != null && !m_TokenSource.IsCancellationRequested)
+                while (m_Controller != null && !token.IsCancellationRequested)
                 {
                     try
                     {

@@ -23,15 +23,16 @@ namespace DalleRo.DeviceControllers.Lamp.HueLoopColor
             m_Controller = controller;
             m_LampCount = lampCount;
             m_TokenSource = new CancellationTokenSource();
-            Task.Run(Sending);
-            Task.Run(UpdateValue);
+            var token = m_TokenSource.Token;
+            Task.Run(() => Sending(token));
+            Task.Run(() => UpdateValue(token));
         }
 
-        private async void UpdateValue()
+        private async void UpdateValue(CancellationToken token)
         {
             try
             {
-                while (!m_TokenSource.IsCancellationRequested)
+                while (!token.IsCancellationRequested)
                 {
                     await Task.Delay(20);
                     
@@ -53,13 +54,13 @@ namespace DalleRo.DeviceControllers.Lamp.HueLoopColor
             }
         }
 
-        private async void Sending()
+        private async void Sending(CancellationToken token)
         {
             try
             {
                 // There is no pacing delay, so frames are sent back to back, each one after the
                 // previous send completes.
-                while (m_Controller != null && !m_TokenSource.IsCancellationRequested)
+                while (m_Controller != null && !token.IsCancellationRequested)
                 {
                     try
                     {

@@ -25,19 +25,20 @@ namespace DalleRo.DeviceControllers.Lamp.HueWaveColor
             m_Controller = controller;
             m_LampCount = lampCount;
             m_TokenSource = new CancellationTokenSource();
-            Task.Run(Sending);
-            Task.Run(UpdateValue);
+            var token = m_TokenSource.Token;
+            Task.Run(() => Sending(token));
+            Task.Run(() => UpdateValue(token));
             // Set after both loops are already started, so the first frames can be built with a
             // step of zero and every lamp then shows the same hue. A lamp count of zero gives an
             // infinite step.
             m_HueStep = 1f / lampCount;
         }
 
-        private async void UpdateValue()
+        private async void UpdateValue(CancellationToken token)
         {
             try
             {
-                while (!m_TokenSource.IsCancellationRequested)
+                while (!token.IsCancellationRequested)
                 {
                     await Task.Delay(20);
 
@@ -61,13 +62,13 @@ namespace DalleRo.DeviceControllers.Lamp.HueWaveColor
             }
         }
 
-        private async void Sending()
+        private async void Sending(CancellationToken token)
         {
             try
             {
                 // Spins as fast as SendData completes, with no delay, so the device's send speed
                 // sets the frame rate, not the 20 ms tick.
-                while (m_Controller != null && !m_TokenSource.IsCancellationRequested)
+                while (m_Controller != null && !token.IsCancellationRequested)
                 {
                     try
                     {

@@ -51,21 +51,22 @@ namespace DalleRo.DeviceControllers.Lamp.MarqueeColor
             m_Controller = controller;
             m_LampCount = lampCount;
             m_TokenSource = new CancellationTokenSource();
+            var token = m_TokenSource.Token;
 
             //开始不停更新闪烁颜色
-            Task.Run(Sending);
-            Task.Run(UpdateValue);
+            Task.Run(() => Sending(token));
+            Task.Run(() => UpdateValue(token));
         }
 
         /// <summary>
         /// 更新颜色值
         /// </summary>
         /// <returns></returns>
-        private async void UpdateValue()
+        private async void UpdateValue(CancellationToken token)
         {
             try
             {
-                while (m_TokenSource?.IsCancellationRequested == false)
+                while (token.IsCancellationRequested == false)
                 {
                     await Task.Delay(20);
 
@@ -91,7 +92,7 @@ namespace DalleRo.DeviceControllers.Lamp.MarqueeColor
         /// <summary>
         /// 发送数据
         /// </summary>
-        private async void Sending()
+        private async void Sending(CancellationToken token)
         {
             try
             {
@@ -100,7 +101,7 @@ namespace DalleRo.DeviceControllers.Lamp.MarqueeColor
                     return;
                 }
 
-                while (m_TokenSource?.IsCancellationRequested == false)
+                while (token.IsCancellationRequested == false)
                 {
                     try
                     {

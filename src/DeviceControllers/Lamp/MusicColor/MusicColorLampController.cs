@@ -27,10 +27,11 @@ public class MusicColorLampController : ILampController
         m_Controller = controller;
         m_LampCount = lampCount;
         m_TokenSource = new CancellationTokenSource();
+        var token = m_TokenSource.Token;
         // Created before either loop starts, so both see a value that is not null.
         m_LampGradualChange = new(lampCount);
-        _ = Task.Run(Sending);
-        _ = Task.Run(UpdateValue);
+        _ = Task.Run(() => Sending(token));
+        _ = Task.Run(() => UpdateValue(token));
         // The callback is registered last; until the first buffer arrives, m_Samples stays null
         // and both loops skip or send zeros.
         AudioTapJobs.RegisterCallback(OnAudioDataReceived);
@@ -44,11 +45,11 @@ public class MusicColorLampController : ILampController
         m_Samples = samples;
         m_SampleRate = sampleRate;
     }
-    private async void UpdateValue()
+    private async void UpdateValue(CancellationToken token)
     {
         try
         {
-            while (!m_TokenSource.IsCancellationRequested)
+            while (!token.IsCancellationRequested)
             {
                 // Analysis runs about every 20 ms, which is roughly 50 updates a second, whatever
                 // the audio callback rate.
@@ -92,13 +93,13 @@ public class MusicColorLampController : ILampController
             GlobalLogger.Error(e, "[MusicSingleFrequencyColorLampController] 设置灯色失败");
         }
     }
-    private async void Sending()
+    private async void Sending(CancellationToken token)
     {
         try
         {
             if (m_Controller == null)
                 return;
-            while (!m_TokenSource.IsCancellationRequested)
+            while (!token.IsCancellationRequested)
             {
                 try
                 {

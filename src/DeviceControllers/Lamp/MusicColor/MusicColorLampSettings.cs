@@ -188,12 +188,13 @@ namespace DalleRo.DeviceControllers.Lamp.MusicColor
             m_Controller = controller;
             m_LampCount = lampCount;
             m_TokenSource = new CancellationTokenSource();
+            var token = m_TokenSource.Token;
 
             m_LampGradualChange = new LampGradualChange(lampCount);
 
             //开始不停更新闪烁颜色
-            Task.Run(Sending);
-            Task.Run(UpdateValue);
+            Task.Run(() => Sending(token));
+            Task.Run(() => UpdateValue(token));
 
             //注册音频事件回调
             AudioTapJobs.RegisterCallback(OnAudioDataReceived);;
@@ -202,11 +203,11 @@ namespace DalleRo.DeviceControllers.Lamp.MusicColor
         /// <summary>
         /// 更新颜色值
         /// </summary>
-        private async void UpdateValue()
+        private async void UpdateValue(CancellationToken token)
         {
             try
             {
-                while (m_TokenSource?.IsCancellationRequested == false)
+                while (token.IsCancellationRequested == false)
                 {
                     await Task.Delay(20);
 
@@ -287,7 +288,7 @@ namespace DalleRo.DeviceControllers.Lamp.MusicColor
         /// <summary>
         /// 发送数据
         /// </summary>
-        private async void Sending()
+        private async void Sending(CancellationToken token)
         {
             try
             {
@@ -298,7 +299,7 @@ namespace DalleRo.DeviceControllers.Lamp.MusicColor
                     return;
                 }
 
-                while (m_TokenSource?.IsCancellationRequested == false)
+                while (token.IsCancellationRequested == false)
                 {
                     try
                     {

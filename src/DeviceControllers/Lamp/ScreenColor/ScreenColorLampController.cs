@@ -33,6 +33,7 @@ public class ScreenColorLampController : ILampController
         m_Controller = controller;
         m_LampCount = lampCount;
         m_TokenSource = new CancellationTokenSource();
+        var token = m_TokenSource.Token;
         // The handler is subscribed before the region is registered, so the colour is ready as
         // soon as the sampler first reports.
         SamplerService.onColorChanged += OnScreenRegionColor;
@@ -45,7 +46,7 @@ public class ScreenColorLampController : ILampController
         };
         // The returned id is what OnScreenRegionColor filters on, and what Stop removes.
         m_ScreenId = DalleRo.Services.ScreenSampler.ScreenSamplerJobs.AddRegion(m_ScreenRegion);
-        _ = Task.Run(Sending);
+        _ = Task.Run(() => Sending(token));
     }
     /// <summary>
     /// The event is shared by every region, so colours for other ids are ignored.
@@ -56,13 +57,13 @@ public class ScreenColorLampController : ILampController
             return;
         m_ScreenColor = arg.color;
     }
-    private async void Sending()
+    private async void Sending(CancellationToken token)
     {
         try
         {
             if (m_Controller == null)
                 return;
-            while (!m_TokenSource.IsCancellationRequested)
+            while (!token.IsCancellationRequested)
             {
                 try
                 {

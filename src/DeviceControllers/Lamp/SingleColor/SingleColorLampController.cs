@@ -25,20 +25,21 @@ public class SingleColorLampController : ILampController
         m_Controller = controller;
         m_LampCount = lampCount;
         m_TokenSource = new CancellationTokenSource();
-        _ = Task.Run(Run);
+        var token = m_TokenSource.Token;
+        _ = Task.Run(() => Run(token));
     }
     /// <summary>
     /// Errors from a single send are logged and the loop carries on. The outer catch is there
     /// because an async void method cannot pass exceptions to a caller.
     /// </summary>
-    private async void Run()
+    private async void Run(CancellationToken token)
     {
         try
         {
             if (m_Controller == null)
                 return;
             // The loop has no delay, so how fast it sends depends only on how long SendData takes.
-            while (!m_TokenSource.IsCancellationRequested)
+            while (!token.IsCancellationRequested)
             {
                 try
                 {
