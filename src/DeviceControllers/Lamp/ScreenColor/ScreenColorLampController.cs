@@ -95,12 +95,12 @@ public class ScreenColorLampController : ILampController
         return result.ToArray();
     }
     /// <summary>
-    /// Cancels sending and removes the sampler region. The handler added in Start is not detached
-    /// here.
+    /// Cancels sending, detaches the handler added in Start and removes the sampler region.
     /// </summary>
     public void Stop()
     {
         m_TokenSource?.Cancel();
+        SamplerService.onColorChanged -= OnScreenRegionColor;
         DalleRo.Services.ScreenSampler.ScreenSamplerJobs.RemoveRegion(m_ScreenId);
     }
 }
