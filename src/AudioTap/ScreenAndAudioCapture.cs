@@ -376,14 +376,15 @@ public class ScreenAndAudioCapture : IDisposable
 	private bool m_IsStarted;
 
 	/// <summary>
-	/// Only the audio output is removed here. StopCapture is asynchronous and the stream is
-	/// disposed right after starting it.
+	/// Both outputs are removed before the asynchronous StopCapture, so the stream hands no more
+	/// buffers to the output that is disposed below.
 	/// </summary>
 	public void Dispose()
 	{
 		if (m_Stream != null && m_Output != null)
 		{
 			m_Stream?.RemoveStreamOutput(m_Output, SCStreamOutputType.Audio, out var e);
+			m_Stream?.RemoveStreamOutput(m_Output, SCStreamOutputType.Screen, out e);
 		}
 		
 		m_Stream?.StopCapture(err =>
@@ -399,5 +400,6 @@ public class ScreenAndAudioCapture : IDisposable
 		m_Output?.Dispose();
 		
 		m_AudioQueue?.Dispose();
+		m_ScreenQueue?.Dispose();
 	}
 }
