@@ -86,8 +86,9 @@ public static class MacOSApi
 
             // 5) 每个 buffer 的 frames（用第一个 buffer 近似）
             var bytesPerSample = sizeof(float);
-            // Frames come from the first buffer only, e.g. 4096 bytes gives 1024 frames.
-            var firstFrames = (int)audioBuffers[0].mDataByteSize / bytesPerSample; // 等价于 /4
+            // Frames come from the first buffer only, whose frames hold all its channels, e.g.
+            // 4096 bytes of stereo give 512 frames.
+            var firstFrames = (int)audioBuffers[0].mDataByteSize / (bytesPerSample * (int)audioBuffers[0].mNumberChannels); // 等价于 /(4 × 声道数)
             if (firstFrames <= 0)
                 return false;
 
@@ -109,9 +110,10 @@ public static class MacOSApi
 
                 for (int f = 0; f < frames; f++)
                 {
-                    // Sample f of channel ch goes to f*channels+ch; with 2 channels, frame 3 of
-                    // channel 1 is at index 7.
-                    interleaved[f * channels + ch] = p[f];
+                    // Sample f of channel ch+c sits at f*chInBuf+c in its buffer and goes to
+                    // f*channels+ch+c; with 2 channels, frame 3 of channel 1 is at index 7.
+                    for (int c = 0; c < chInBuf; c++)
+                        interleaved[f * channels + ch + c] = p[f * chInBuf + c];
 
                     // 这里假设每个 plane 的 frames 一样
                 }
@@ -123,8 +125,11 @@ public static class MacOSApi
         }
         finally
         {
-            // Frees the list memory on every path, including the early false returns.
+            // Frees the list memory and the retained block buffer on every path, including the
+            // early false returns.
             Marshal.FreeHGlobal(bufferListPtr);
+            if (blockBuffer != IntPtr.Zero)
+                CFRelease(blockBuffer);
         }
     }
 
@@ -138,4 +143,7 @@ public static class MacOSApi
         nint blockBufferBlockAllocator,
         uint flags,
         out nint blockBufferOut);
+
+    [DllImport("/System/Library/Frameworks/CoreFoundation.framework/CoreFoundation")]
+    private static extern void CFRelease(nint cf);
 }
