@@ -68,14 +68,14 @@ public static class DeviceRunnerJobs
                         var board = DeviceControllers.Exists(c => c.UsbService.SerialPort != null && c.UsbService.SerialPort.PortName == portName && c.ConnectState != ConnectState.None);
                         if (board) continue;
 
-                        // Every idle controller tries the same port in turn. After one succeeds it
-                        // is Connected and drops out, but the loop keeps offering the port to the
-                        // rest.
+                        // Every idle controller tries the same port in turn, until one succeeds
+                        // and holds it.
                         foreach (var controller in DeviceControllers.Where(e => e.ConnectState == ConnectState.None))
                         {
                             if (await controller.OnHandshakePort(portName))
                             {
                                 onRefreshDevice?.Invoke(controller);
+                                break;
                             }
                             else
                             {
