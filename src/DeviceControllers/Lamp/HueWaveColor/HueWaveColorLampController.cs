@@ -26,12 +26,11 @@ namespace DalleRo.DeviceControllers.Lamp.HueWaveColor
             m_LampCount = lampCount;
             m_TokenSource = new CancellationTokenSource();
             var token = m_TokenSource.Token;
+            // Set before the loops start, so the first frame already spreads the hues. A lamp
+            // count of zero gives an infinite step.
+            m_HueStep = 1f / lampCount;
             Task.Run(() => Sending(token));
             Task.Run(() => UpdateValue(token));
-            // Set after both loops are already started, so the first frames can be built with a
-            // step of zero and every lamp then shows the same hue. A lamp count of zero gives an
-            // infinite step.
-            m_HueStep = 1f / lampCount;
         }
 
         private async void UpdateValue(CancellationToken token)
