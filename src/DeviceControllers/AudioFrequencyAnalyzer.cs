@@ -15,6 +15,7 @@ public static class AudioFrequencyAnalyzer
         High
     }
 
+    [ThreadStatic]
     private static int SampleRate = 44100;
     private const float SilentThresholdEnergy = 0.001f;  // 静默阈值
     private const float FreqThresholdSilent = 50f;       // 音频最低下限
@@ -29,8 +30,8 @@ public static class AudioFrequencyAnalyzer
 
     public static FrequencyBand[] AnalyzeSegments(float[] audioSamples, int sampleRate, int segmentCount = 18)
     {
-        // Stored in a shared static that DetermineDominantBand reads, so concurrent calls with
-        // different rates can mix them up.
+        // Stored per thread for DetermineDominantBand, so concurrent calls on other threads with
+        // other rates don't change it.
         SampleRate = sampleRate;
         int totalLength = audioSamples.Length;
         // Integer division: a remainder of up to segmentCount-1 trailing samples is never
