@@ -68,8 +68,9 @@ public class SkydimoPadController : DeviceController
             m_LampController = Settings.SelectLamp(lampName).LampController;
             m_LampController.Start(this, LampCount);
         }
-        catch (Exception)
+        catch (Exception e)
         {
+            GlobalLogger.Error(e, $"[设备控制器] {DeviceDisplayName} 切换灯效失败: {lampName}");
         }
     }
 }
