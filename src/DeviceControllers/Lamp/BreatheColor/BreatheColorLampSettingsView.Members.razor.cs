@@ -24,7 +24,7 @@ public partial class BreatheColorLampSettingsView
     /// <summary>
     /// Sets HexColor the same way the picker binding does.
     /// </summary>
-    private void Test(string value)
+    private void SetHexColor(string value)
     {
         Settings.HexColor = value;
     }
