@@ -1,8 +1,10 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.CompilerServices;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
+using System.Linq.Expressions;
+using BootstrapBlazor.Components;
+using DalleRo.Components.Views.Propertes.DeviceSettings;
 namespace DalleRo.DeviceControllers.Lamp.SingleColor
 {
     /// <summary>
@@ -13,50 +15,18 @@ namespace DalleRo.DeviceControllers.Lamp.SingleColor
     {
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
         {
-            __builder.OpenComponent<global::DalleRo.Components.Views.Propertes.DeviceSettings.LampSettingsParametersContainer>(0);
+            __builder.OpenComponent<LampSettingsParametersContainer>(0);
             // The label is a localizer key, so it must exist in the Localization resource.
-            __builder.AddComponentParameter(1, "Label", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>((global::System.String)global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(Localizer["颜色"])));
-            __builder.AddAttribute(2, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.OpenComponent<global::BootstrapBlazor.Components.ColorPicker>(3);
-                __builder2.AddComponentParameter(4, "Value", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>((global::System.String)(
-#nullable restore
-#line 5 "SingleColorLampSettingsView.razor.cs"
-                     Settings.HexColor
-
-#line default
-#line hidden
-#nullable disable
-                )));
+            __builder.AddComponentParameter(1, "Label", (string)Localizer["颜色"]);
+            __builder.AddAttribute(2, "ChildContent", (RenderFragment)(__builder2 => {
+                __builder2.OpenComponent<ColorPicker>(3);
+                __builder2.AddComponentParameter(4, "Value", Settings.HexColor);
                 // Picker changes go through the HexColor setter, which ignores repeats and
                 // otherwise raises OnPropertyChanged.
-                __builder2.AddComponentParameter(5, "ValueChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<global::System.String>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.String>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => 
-#nullable restore
-#line 5 "SingleColorLampSettingsView.razor.cs"
-                                      Settings.HexColor = __value
-
-#line default
-#line hidden
-#nullable disable
-                , 
-#nullable restore
-#line 5 "SingleColorLampSettingsView.razor.cs"
-                                                            Settings.HexColor
-
-#line default
-#line hidden
-#nullable disable
-                ))));
+                __builder2.AddComponentParameter(5, "ValueChanged", EventCallback.Factory.Create<string>(this, __value => Settings.HexColor = __value));
                 // ValueExpression names the bound property for the picker, alongside Value and
                 // ValueChanged.
-                __builder2.AddComponentParameter(6, "ValueExpression", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.Linq.Expressions.Expression<global::System.Func<global::System.String>>>(() => 
-#nullable restore
-#line 5 "SingleColorLampSettingsView.razor.cs"
-                                       Settings.HexColor
-
-#line default
-#line hidden
-#nullable disable
-            ));
+                __builder2.AddComponentParameter(6, "ValueExpression", (Expression<Func<string>>)(() => Settings.HexColor));
                 __builder2.CloseComponent();
             }
             ));
