@@ -91,7 +91,7 @@ public static class AudioFrequencyAnalyzer
 
     private static FrequencyBand DetermineDominantBand(double[] magnitudes, int fftSize)
     {
-        int narrowSignals = magnitudes.Length;
+        int binCount = magnitudes.Length;
         // Bin spacing is sampleRate / fftSize. At 44100 Hz with 4096 points that is about 10.77
         // Hz, so bins 0–4 fall below 50 Hz.
         double binWidth = (double)SampleRate / fftSize;
@@ -101,7 +101,7 @@ public static class AudioFrequencyAnalyzer
         double midEnergy = 0;         // thresholdLow ~ thresholdMid
         double highEnergy = 0;        // >thresholdMid
 
-        for (int i = 0; i < narrowSignals; i++)
+        for (int i = 0; i < binCount; i++)
         {
             double freq = i * binWidth;
             double mag = magnitudes[i];

@@ -65,8 +65,8 @@ public static class DeviceRunnerJobs
                     {
                         // Skips ports already held by a controller that is handshaking or
                         // connected.
-                        var board = DeviceControllers.Exists(c => c.UsbService.SerialPort != null && c.UsbService.SerialPort.PortName == portName && c.ConnectState != ConnectState.None);
-                        if (board) continue;
+                        var portTaken = DeviceControllers.Exists(c => c.UsbService.SerialPort != null && c.UsbService.SerialPort.PortName == portName && c.ConnectState != ConnectState.None);
+                        if (portTaken) continue;
 
                         // Every idle controller tries the same port in turn, until one succeeds
                         // and holds it.

@@ -43,13 +43,13 @@ public partial class MousePad1SettingsPage
         // effect settings.
         try
         {
-            string currentLampSettings = m_Controller.Settings.GetSelectedLampSettings().Name;
+            string currentLampName = m_Controller.Settings.GetSelectedLampSettings().Name;
             m_LampSettings = m_Controller.Settings.GetSelectedLampSettings();
 
             SelectedItem = new DeviceSettingsDrowdown.DropdownItem()
             {
-                Text = currentLampSettings,
-                Value = currentLampSettings
+                Text = currentLampName,
+                Value = currentLampName
             };
         }
         catch (Exception)

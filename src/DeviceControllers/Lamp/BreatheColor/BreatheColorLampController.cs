@@ -102,8 +102,8 @@ namespace DalleRo.DeviceControllers.Lamp.BreatheColor
                 var b = m_Settings.Color.Blue * m_BreathValue;
                 // Color.FromArgb is parsed again on every read of Settings.Color, which here
                 // happens for each lamp in each frame.
-                var alpha = new Microsoft.Maui.Graphics.Color(r, g, b);
-                var lampData = Utility.ToByte(alpha, 1f);
+                var color = new Microsoft.Maui.Graphics.Color(r, g, b);
+                var lampData = Utility.ToByte(color, 1f);
                 data.AddRange(lampData);
             }
             return data.ToArray();

@@ -95,8 +95,8 @@ namespace DalleRo.DeviceControllers.Lamp.BreatheColor
             for (int i = 0; i < m_LampCount; i++)
             {
                 // Same colour for every lamp in a frame.
-                var alpha = RedToGreen(m_Percent);
-                var lampData = Utility.ToByte(alpha, 1f);
+                var color = RedToGreen(m_Percent);
+                var lampData = Utility.ToByte(color, 1f);
                 data.AddRange(lampData);
             }
             return data.ToArray();

@@ -164,7 +164,7 @@ public sealed class MacScreenSamplerService : IScreenSamplerService, IDisposable
                 if (!TryClampRegion(region, (int)pb.Width, (int)pb.Height, out var x, out var y, out var w, out var h))
                     continue;
 
-                var c = SampleAverageColorFastRegion2(pb, x, y, w, h);
+                var c = SampleAverageColorFastRegion(pb, x, y, w, h);
                 results.Add(new ScreenSampleData { id = id, color = c });
             }
 
@@ -261,7 +261,7 @@ public sealed class MacScreenSamplerService : IScreenSamplerService, IDisposable
     /// - 输入必须是像素坐标（相对整帧）
     /// - 区域为空返回黑
     /// </summary>
-    private static unsafe Color SampleAverageColorFastRegion2(CoreVideo.CVPixelBuffer pb, int x, int y, int w, int h)
+    private static unsafe Color SampleAverageColorFastRegion(CoreVideo.CVPixelBuffer pb, int x, int y, int w, int h)
     {
         // BaseAddress is only valid while locked; finally unlocks on every path, including the
         // Black returns.
@@ -300,7 +300,7 @@ public sealed class MacScreenSamplerService : IScreenSamplerService, IDisposable
             double wSum = 0;
 
             // 兜底：没有任何有效像素时给个平均色
-            ulong emaSumR = 0, emaSumG = 0, emaSumB = 0, cnt = 0;
+            ulong plainSumR = 0, plainSumG = 0, plainSumB = 0, cnt = 0;
 
             for (int yy = y; yy < y + h; yy += stepY)
             {
@@ -317,12 +317,12 @@ public sealed class MacScreenSamplerService : IScreenSamplerService, IDisposable
 
                     // The plain sums include pixels filtered out below and are used only as the
                     // fallback.
-                    emaSumR += r;
-                    emaSumG += g;
-                    emaSumB += b;
+                    plainSumR += r;
+                    plainSumG += g;
+                    plainSumB += b;
                     cnt++;
 
-                    // байт -> 0~1
+                    // byte -> 0~1
                     float rf = r / 255f;
                     float gf = g / 255f;
                     float bf = b / 255f;
@@ -376,9 +376,9 @@ public sealed class MacScreenSamplerService : IScreenSamplerService, IDisposable
                     return Colors.Black;
 
                 // Integer division truncates each channel.
-                byte avgR = (byte)(emaSumR / cnt);
-                byte avgG = (byte)(emaSumG / cnt);
-                byte avgB = (byte)(emaSumB / cnt);
+                byte avgR = (byte)(plainSumR / cnt);
+                byte avgG = (byte)(plainSumG / cnt);
+                byte avgB = (byte)(plainSumB / cnt);
 
                 return Color.FromRgb(avgR, avgG, avgB);
             }
