@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using DalleRo.DeviceControllers.Devices.MousePad1;
+using DalleRo.DeviceControllers.Lamp;
 using DalleRo.Usb;
 
 namespace DalleRo.DeviceControllers;
@@ -52,7 +53,7 @@ public class MousePad1Controller : DeviceController
         {
             ((MousePad1UsbService)UsbService).SendData(data);
             // Paces frames to one per 20 ms, matching LampUtility.LampUpdateInterval.
-            await Task.Delay(20);
+            await Task.Delay(LampUtility.LampUpdateInterval);
         }
         catch (UsbDisconnectException ex)
         {

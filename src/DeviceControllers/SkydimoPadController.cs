@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using DalleRo.DeviceControllers.Devices.SkydimoPad;
+using DalleRo.DeviceControllers.Lamp;
 using DalleRo.Usb;
 
 namespace DalleRo.DeviceControllers;
@@ -43,7 +44,7 @@ public class SkydimoPadController : DeviceController
         try
         {
             ((SkydimoUsbService)UsbService).SendData(data);
-            await Task.Delay(20);
+            await Task.Delay(LampUtility.LampUpdateInterval);
         }
         catch (UsbDisconnectException ex)
         {

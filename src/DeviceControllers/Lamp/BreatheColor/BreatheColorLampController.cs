@@ -32,10 +32,10 @@ namespace DalleRo.DeviceControllers.Lamp.BreatheColor
             {
                 while (!token.IsCancellationRequested)
                 {
-                    await Task.Delay(20);
+                    await Task.Delay(LampUtility.LampUpdateInterval);
                     // One ramp from 0 to 1 takes about Rate ms, so a full breath (up and then
                     // down) takes about twice Rate. With 2000 that is about 4 s.
-                    float step = 20f / m_Settings.Rate;
+                    float step = (float)LampUtility.LampUpdateInterval / m_Settings.Rate;
                     if (m_Add)
                     {
                         m_BreathValue += step;

@@ -34,12 +34,12 @@ namespace DalleRo.DeviceControllers.Lamp.HueLoopColor
             {
                 while (!token.IsCancellationRequested)
                 {
-                    await Task.Delay(20);
+                    await Task.Delay(LampUtility.LampUpdateInterval);
                     
                     // Like the wave effect, the step is 20/Rate per 20 ms tick, so one cycle takes
                     // about Rate ms. With 2000 the step is 0.01. A Rate of zero gives an infinite
                     // step.
-                    float step = 20f / m_Settings.Rate;
+                    float step = (float)LampUtility.LampUpdateInterval / m_Settings.Rate;
                     m_Percent += step;
                     if (m_Percent >= 1f)
                     {

@@ -39,12 +39,12 @@ namespace DalleRo.DeviceControllers.Lamp.HueWaveColor
             {
                 while (!token.IsCancellationRequested)
                 {
-                    await Task.Delay(20);
+                    await Task.Delay(LampUtility.LampUpdateInterval);
 
                     // The hue advances by 20/Rate per 20 ms tick, so one full hue cycle takes
                     // about Rate milliseconds. With 2000 that is 0.01 per tick, or 100 ticks. A
                     // Rate of zero gives an infinite step.
-                    float step = 20f / m_Settings.Rate;
+                    float step = (float)LampUtility.LampUpdateInterval / m_Settings.Rate;
                     m_Percent += step;
                     if (m_Percent >= 1f)
                     {

@@ -68,10 +68,10 @@ namespace DalleRo.DeviceControllers.Lamp.MarqueeColor
             {
                 while (token.IsCancellationRequested == false)
                 {
-                    await Task.Delay(20);
+                    await Task.Delay(LampUtility.LampUpdateInterval);
 
                     //根据时间来进行速度控制
-                    var percent = 20f / m_Settings.Rate;
+                    var percent = (float)LampUtility.LampUpdateInterval / m_Settings.Rate;
 
                     m_Percent += percent;
 

@@ -53,7 +53,7 @@ public class MusicColorLampController : ILampController
             {
                 // Analysis runs about every 20 ms, which is roughly 50 updates a second, whatever
                 // the audio callback rate.
-                await Task.Delay(20);
+                await Task.Delay(LampUtility.LampUpdateInterval);
                 if (m_Samples != null && m_LampGradualChange != null)
                 {
                     // Expects one result per lamp; indexing below assumes AnalyzeSegments returns

@@ -209,7 +209,7 @@ namespace DalleRo.DeviceControllers.Lamp.MusicColor
             {
                 while (token.IsCancellationRequested == false)
                 {
-                    await Task.Delay(20);
+                    await Task.Delay(LampUtility.LampUpdateInterval);
 
                     //计算频率
                     if (m_Samples != null && m_LampGradualChange != null)
