@@ -59,7 +59,7 @@ public static class DeviceRunnerJobs
                     // Polls every 2 s. The loop never ends and swallows all errors, so one bad
                     // port doesn't stop later scans.
                     await Task.Delay(2000);
-                    var portNames = SerialPort.GetPortNames().ToArray();
+                    var portNames = SerialPort.GetPortNames();
                     portNames = portNames.Where(e => !e.Contains("debug-console") && !e.Contains("dev/tty")).ToArray();
                     foreach (var portName in portNames)
                     {

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO.Ports;
 
 namespace DalleRo.Usb;
@@ -47,7 +46,6 @@ public abstract class UsbServiceBase : IDisposable
 		
 		try
 		{
-			var sw = Stopwatch.StartNew();
 			SerialPort.Write(data, 0, data.Length);
 		}
 		catch (Exception ex)
@@ -88,8 +86,7 @@ public abstract class UsbServiceBase : IDisposable
 			if (bytesRead > 0)
 			{
 				// The span points into a reused buffer and is only valid during the override call.
-				Span<byte> span = ReceiveBuffer.AsSpan(0, bytesRead); 
-				OnReceivePortBytes(span);
+				OnReceivePortBytes(ReceiveBuffer.AsSpan(0, bytesRead));
 			}					
 		}
 		catch (TimeoutException tex)

@@ -11,10 +11,10 @@ public static class ScreenSamplerJobs {
         {
             // Built on first access, and built again after RemoveRegion clears it, so callers
             // always get a live instance.
-            if (ScreenSamplerJobs.s_SamplerService == null) {
-                ScreenSamplerJobs.s_SamplerService = new MacScreenSamplerService();
+            if (s_SamplerService == null) {
+                s_SamplerService = new MacScreenSamplerService();
             }
-            return ScreenSamplerJobs.s_SamplerService;
+            return s_SamplerService;
         }
     }
 

@@ -132,7 +132,7 @@ namespace DalleRo.DeviceControllers.Lamp.MarqueeColor
             for (int i = 0; i < m_LampCount; i++)
             {
                 //第几个灯在跑马灯的位置(距离起始位置)
-                var distance = (float)i / (float)m_LampCount;
+                var distance = (float)i / m_LampCount;
                 //两个坐标点最短线段
                 var min = Math.Min(Math.Abs(distance - m_Percent), 1 - Math.Abs(distance - m_Percent));
                 //亮度，类似于拖尾的效果

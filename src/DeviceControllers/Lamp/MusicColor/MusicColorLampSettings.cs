@@ -197,7 +197,7 @@ namespace DalleRo.DeviceControllers.Lamp.MusicColor
             Task.Run(() => UpdateValue(token));
 
             //注册音频事件回调
-            AudioTapJobs.RegisterCallback(OnAudioDataReceived);;
+            AudioTapJobs.RegisterCallback(OnAudioDataReceived);
         }
 
         /// <summary>
@@ -330,9 +330,7 @@ namespace DalleRo.DeviceControllers.Lamp.MusicColor
             if (m_Samples == null || m_LampGradualChange == null)
             {
                 //没数据，先返回黑色的假数据
-                byte[] data = new byte[m_LampCount * 3];
-
-                return data;
+                return new byte[m_LampCount * 3];
             }
 
             // Three bytes per lamp, scaled by the brightness fraction from the settings.
